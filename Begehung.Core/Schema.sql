@@ -1,0 +1,3 @@
+-- The tables that Begehung.Core.DBLayer reads.
+CREATE TABLE RUNDGANG (RG_ID uniqueidentifier NOT NULL PRIMARY KEY, RG_TYP_ID int NOT NULL);
+CREATE TABLE CONFIG (CFG_KEY nvarchar(100) NOT NULL, RG_TYP_ID int NOT NULL, CFG_VALUE nvarchar(4000) NOT NULL, PRIMARY KEY (CFG_KEY, RG_TYP_ID));
