@@ -18,7 +18,7 @@ namespace BegehungOffline
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining | System.Runtime.CompilerServices.MethodImplOptions.NoOptimization)]
         public static void Main(string[] args)
         {
-            var path = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"RGOffline\BegehungOffline.exe");
+            var path = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "RGOffline", "BegehungOffline.exe");
             if (System.IO.File.Exists(path))
             {
                 Process.Start(path);
