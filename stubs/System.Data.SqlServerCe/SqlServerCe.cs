@@ -8,7 +8,7 @@ namespace System.Data.SqlServerCe
     {
         internal readonly SqliteConnection Sqlite;
 
-        // A uniqueidentifier is kept as its text, so that it can be typed into the file as it is written.
+        // A uniqueidentifier is kept as its lowercase text, so that a round id can be typed into the file with sqlite3.
         public SqlCeConnection(string connectionString)
         {
             Sqlite = new SqliteConnection(connectionString + ";BinaryGUID=False");
