@@ -4,6 +4,7 @@ using ISH.XMLStructure;
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Threading;
 using Microsoft.VisualBasic.ApplicationServices;
@@ -21,7 +22,8 @@ namespace BegehungOffline
             var path = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "RGOffline", "BegehungOffline.exe");
             if (System.IO.File.Exists(path))
             {
-                Process.Start(path);
+                // Each argument quoted, so that the inner program gets the same list
+                Process.Start(path, string.Join(" ", Array.ConvertAll(args, arg => "\"" + Regex.Replace(Regex.Replace(arg, @"(\\*)""", @"$1$1\"""), @"(\\+)$", "$1$1") + "\"")));
                 ProjectData.EndApp();
             }
 

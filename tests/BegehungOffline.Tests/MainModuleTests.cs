@@ -130,7 +130,7 @@ namespace BegehungOffline.Tests
         }
 
         [Fact]
-        public void RedirectStartsTheProgramInRGOffline()
+        public void RedirectStartsTheProgramInRGOfflineWithTheSameArguments()
         {
             var outer = Path.Combine(folder, "Program");
             var inner = Path.Combine(outer, "RGOffline");
@@ -141,17 +141,18 @@ namespace BegehungOffline.Tests
                 File.Copy(file, Path.Combine(inner, Path.GetFileName(file)));
             }
 
-            var process = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(outer, "BegehungOffline.exe") + "\"") { UseShellExecute = false });
+            var rgData = Path.Combine(folder, "RG Data");
+            var process = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(outer, "BegehungOffline.exe") + "\" -d \"" + rgData + "\"") { UseShellExecute = false });
             process.WaitForExit();
 
             Assert.Equal(0, process.ExitCode);
-            var innerRGData = Path.Combine(outer, "AppData", "RGData");
-            for (int i = 0; i < 600 && !Directory.Exists(innerRGData); i++)
+            for (int i = 0; i < 600 && !Directory.Exists(rgData); i++)
             {
                 Thread.Sleep(100);
             }
 
-            Assert.True(Directory.Exists(innerRGData));
+            Assert.True(Directory.Exists(rgData));
+            Assert.False(Directory.Exists(Path.Combine(outer, "AppData", "RGData")));
             Assert.False(Directory.Exists(Path.Combine(folder, "AppData", "RGData")));
         }
     }
