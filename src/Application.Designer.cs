@@ -140,7 +140,7 @@ namespace BegehungOffline
         private static void RunApp()
         {
             System.Windows.Application app = new System.Windows.Application();
-            app.DispatcherUnhandledException += Application_DispatcherUnhandledException_1;
+            app.DispatcherUnhandledException += Application_DispatcherUnhandledException;
 
             if (IsOnline)
             {
@@ -161,7 +161,7 @@ namespace BegehungOffline
             app.Run();
         }
 
-        private static void Application_DispatcherUnhandledException_1(object sender, System.Windows.Threading.DispatcherUnhandledExceptionEventArgs e)
+        private static void Application_DispatcherUnhandledException(object sender, System.Windows.Threading.DispatcherUnhandledExceptionEventArgs e)
         {
             Microsoft.VisualBasic.Interaction.MsgBox(e.Exception.ToString(), Microsoft.VisualBasic.MsgBoxStyle.Exclamation, "Unbekannter Fehler...");
         }
