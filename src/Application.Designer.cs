@@ -37,7 +37,7 @@ namespace BegehungOffline
                 IsOnline = true;
                 string projectName = args[1];
                 string rgIdString = args[3];
-                object currentUserIdString = null;
+                string currentUserIdString = null;
                 if (args.Length >= 6)
                 {
                     currentUserIdString = args[5];
@@ -62,7 +62,7 @@ namespace BegehungOffline
                 {
                     DataSource = my_xmlProject.DefaultDataSource;
                     RgId = new Guid(rgIdString);
-                    UserId = !string.IsNullOrEmpty((string)currentUserIdString) ? Conversions.ToInteger(currentUserIdString) : 0;
+                    UserId = !string.IsNullOrEmpty(currentUserIdString) ? Conversions.ToInteger(currentUserIdString) : 0;
 
                     my_xmlProject.Active = false;
                     my_xmlProject.Active = true;
