@@ -75,8 +75,8 @@ namespace BegehungOffline
             }
             else
             {
-                DirectoryInfo parentDir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-                RGDataPath = Path.Combine(parentDir.Parent.FullName, @"AppData\RGData");
+                DirectoryInfo programDir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+                RGDataPath = Path.Combine(programDir.Parent.FullName, @"AppData\RGData");
             }
 
             if (RGDataPath != string.Empty)
@@ -124,8 +124,8 @@ namespace BegehungOffline
             if (rundgang != null && rundgang.Rows.Count > 0)
             {
                 // First get the Type of the inspection
-                var iType = Begehung.Core.DBLayer.SelectConfig(ds, DBLayer.ConfigKeys.LanguageCulture, Conversions.ToInteger(rundgang.Rows[0]["RG_TYP_ID"]));
-                if (iType != string.Empty) { language = iType; }
+                var typeLanguage = Begehung.Core.DBLayer.SelectConfig(ds, DBLayer.ConfigKeys.LanguageCulture, Conversions.ToInteger(rundgang.Rows[0]["RG_TYP_ID"]));
+                if (typeLanguage != string.Empty) { language = typeLanguage; }
             }
 
             ISHResourceManager.Initialize(ds, language);
